@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class OverLineChecker : MonoBehaviour
+{
+    public float timeOver = 1;
+    private float timer;
+    private bool keepTtem;
+
+    private void Update()
+    {
+        if(keepTtem)
+        {
+            timer += Time.deltaTime;
+
+            // Restarts once fruit has stayed for longer than timeOver seconds in total; leaving
+            // resets the count.
+            if(timer > timeOver)
+            {
+                SceneManager.LoadScene("GameScene");
+            }
+        }
+    }
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        // Only fruit entering from above the line starts the timer.
+        if (collision.transform.position.y > transform.position.y)
+            keepTtem = true;
+    }
+
+    private void OnTriggerExit2D(Collider2D other)
+    {
+        // Any exit clears the state, even if another fruit is still inside.
+        timer = 0;
+        keepTtem = false;
+    }
+}

@@ -1,0 +1,91 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+    public GameTests() => GameScene.Load();
+
+    static GameObject[] Fruits() => Engine.scene.Where(o => o.GetComponent<ItemControler>() != null).ToArray();
+    static string[] Fallen() => Fruits().Where(o => o.transform.position.y < 3).Select(o => o.tag).OrderBy(t => t).ToArray();
+    static string Score() => GameObject.Find("Score").GetComponent<TextMeshProUGUI>().text;
+
+    // A fruit let go at (x, y), as ItemControler.ChangeItem makes one.
+    static void Fruit(int index, float x, float y, RigidbodyType2D bodyType = RigidbodyType2D.Dynamic)
+    {
+        GameObject player = GameObject.Find("Player");
+        GameObject fruit = Object.Instantiate(player.GetComponent<PlayerControler>().itemPrefabs[index], new Vector3(x, y, 0), Quaternion.identity);
+        fruit.GetComponent<Rigidbody2D>().bodyType = bodyType;
+        fruit.GetComponent<ItemControler>().SetPlayer(player);
+        fruit.GetComponent<ItemControler>().SetDrictor(GameObject.Find("Director"));
+    }
+
+    [Fact]
+    public void ArrowsMoveTheDropperAndItsFruitUpToTheEdge()
+    {
+        Assert.Matches(@"^score 0 \| dropper x -0\.6 \| \w+\(-0\.6,4\.0\)$", GameScene.Command("left 3"));
+        Assert.Matches(@"^score 0 \| dropper x 2\.0 \| \w+\(2\.0,4\.0\)$", GameScene.Command("right 30"));
+        Assert.Equal("unknown: jump", GameScene.Command("jump"));
+    }
+
+    [Fact]
+    public void DropReleasesTheFruitToRestAndHoldsANewOne()
+    {
+        GameScene.Command("drop");
+        GameScene.Command("wait 60");
+        GameObject[] fruits = Fruits();
+        Assert.Equal(-3.5f + fruits[0].GetComponent<Collider2D>().height / 2, fruits[0].transform.position.y, 3);
+        Assert.Equal(new Vector3(0, 4, 0), fruits[1].transform.position);
+        Assert.Contains(fruits[1].tag, new[] { "Strawberry", "Kiwi", "Orange" });
+    }
+
+    [Fact]
+    public void MergesMakeTheNextFruitAtTheMidpointAndAddToTheScore()
+    {
+        Fruit(0, -1, -3);
+        Fruit(0, -0.8f, -2);
+        Fruit(1, -0.9f, 3);
+        GameScene.Command("wait 20");
+        Assert.Equal(-0.9f, Fruits().First(o => o.tag == "Kiwi").transform.position.x, 3);
+        Assert.Equal("3", Score());
+        GameScene.Command("wait 40");
+        Assert.Equal(new[] { "Orange" }, Fallen());
+        Assert.Equal("9", Score());
+    }
+
+    [Fact]
+    public void MelonsMakeTheEighthFruitAndNeitherItNorTheHeldFruitMerges()
+    {
+        GameScene.Command("wait 1");
+        GameObject held = Fruits().Single();
+        Object.Instantiate(held, new Vector3(0, 4 - held.GetComponent<Collider2D>().height, 0), Quaternion.identity);
+        Fruit(6, -1, -2.5f);
+        Fruit(6, -1, 0);
+        Fruit(7, 1, -2);
+        GameScene.Command("wait 30");
+        Assert.Equal(new[] { "Watermelon", "Watermelon" }, Fallen());
+        Assert.Equal(2, Fruits().Count(o => o.tag == held.tag));
+        Assert.Equal("60", Score());
+    }
+
+    [Fact]
+    public void FruitStayingOnTheLineRestartsTheGame()
+    {
+        Fruit(7, 1, 2.6f, RigidbodyType2D.Kinematic);
+        GameScene.Command("wait 40");
+        Assert.Equal(2, Fruits().Length);
+        GameScene.Command("wait 20");
+        Assert.Equal(new Vector3(0, 4, 0), Fruits().Single().transform.position);
+    }
+
+    [Fact]
+    public void FruitLeavingTheLineOrEnteringFromBelowRestartsNothing()
+    {
+        GameScene.Command("drop");
+        GameScene.Command("wait 60");
+        Fruit(7, 1, 2.4f, RigidbodyType2D.Kinematic);
+        GameScene.Command("wait 60");
+        Assert.Equal(3, Fruits().Length);
+    }
+}

@@ -130,6 +130,8 @@ public class ItemControler : MonoBehaviour
 
             if (gameObject.tag == collision.gameObject.tag)
             {
+                ItemControler other = collision.gameObject.GetComponent<ItemControler>();
+                if (other.instanceStop || other.instanced) return;
                 collision.gameObject.GetComponent<ItemControler>().InstanceStop();
                 middlePos = (collision.transform.position + transform.position) * 0.5f;
                 terget = collision.gameObject;

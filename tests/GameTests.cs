@@ -55,6 +55,17 @@ public class GameTests
     }
 
     [Fact]
+    public void AFruitLandingOnTwoMatchesJoinsOneMerge()
+    {
+        Fruit(0, -0.3f, -3.25f);
+        Fruit(0, 0.3f, -3.25f);
+        Fruit(0, 0, 0);
+        GameScene.Command("wait 40");
+        Assert.Equal(new[] { "Kiwi", "Strawberry" }, Fallen());
+        Assert.Equal("3", Score());
+    }
+
+    [Fact]
     public void MelonsMakeTheEighthFruitAndNeitherItNorTheHeldFruitMerges()
     {
         GameScene.Command("wait 1");

@@ -24,7 +24,11 @@ public static class GameScene
             score.AddComponent<TextMeshProUGUI>().text = "0";
             GameObject player = new GameObject("Player");
             player.transform.position = new Vector3(0, 4, 0);
-            player.AddComponent<PlayerControler>().itemPrefabs = prefabs;
+            player.AddComponent<AudioSource>();
+            PlayerControler controler = player.AddComponent<PlayerControler>();
+            controler.itemPrefabs = prefabs;
+            controler.niceClip = new AudioClip { name = "nice" };
+            controler.greatClip = new AudioClip { name = "great" };
             GameObject overLine = Box("OverLine", 2.5f, 6, 0.1f);
             overLine.GetComponent<Collider2D>().isTrigger = true;
             overLine.AddComponent<OverLineChecker>();
@@ -46,7 +50,7 @@ public static class GameScene
         return box;
     }
 
-    // Runs one command's frames and tells the state after them.
+    // Runs one command's frames, then tells the state.
     public static string Command(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -55,7 +59,7 @@ public static class GameScene
         {
             case "left": Frames(frames, KeyCode.LeftArrow); break;
             case "right": Frames(frames, KeyCode.RightArrow); break;
-            // Space is let go in the next frame, so that the next drop is a new press.
+            // Space is let go in the next frame, so the next drop is a new press.
             case "drop": Frames(1, KeyCode.Space); Frames(1); break;
             case "wait": Frames(frames); break;
             default: return "unknown: " + line;

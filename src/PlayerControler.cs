@@ -5,6 +5,8 @@ public class PlayerControler : MonoBehaviour
     public GameObject[] itemPrefabs;
     public float moveSpeed = 0.2f;
     public float maxWidth = 2;
+    public AudioClip niceClip;
+    public AudioClip greatClip;
     private float playerPosX;
     private GameObject currentItem;
     private GameObject drictor;
@@ -76,11 +78,11 @@ public class PlayerControler : MonoBehaviour
 
     public void NiceSE()
     {
-
+        GetComponent<AudioSource>().PlayOneShot(niceClip);
     }
 
     public void GreatSE()
     {
-
+        GetComponent<AudioSource>().PlayOneShot(greatClip);
     }
 }

@@ -88,8 +88,7 @@ namespace UnityEngine
         internal static List<GameObject> destroyed = new();
         static HashSet<(Collider2D, Collider2D)> touching = new();
 
-        // One frame with these keys held: Start, FixedUpdate, the physics step, Update, then the
-        // frame's Destroy and LoadScene.
+        // One frame with these keys held: Start, FixedUpdate, physics, Update, then Destroy and LoadScene.
         public static void Frame(params KeyCode[] keys)
         {
             Input.before = Input.held;
@@ -104,11 +103,9 @@ namespace UnityEngine
             if (SceneManager.loading == null) return;
             scene = SceneManager.scenes[SceneManager.loading]().ToList();
             SceneManager.loading = null;
-            touching.Clear();
         }
 
-        // Dynamic bodies fall until they rest on the solid collider under them; then each pair of
-        // colliders that starts or stops touching sends its message.
+        // Dynamic bodies fall onto the solid under them; pairs that start or stop touching are told.
         static void Step()
         {
             List<Collider2D> colliders = scene.Select(o => o.GetComponent<Collider2D>()).Where(c => c != null).ToList();
@@ -130,17 +127,16 @@ namespace UnityEngine
             touching = now;
         }
 
-        // Whether the two boxes meet, within the margin, across x and across y.
+        // Whether the boxes meet, give or take the margin, across x and across y.
         static (bool x, bool y) Near(Collider2D a, Collider2D b, float margin) =>
             (Math.Abs(a.transform.position.x - b.transform.position.x) < (a.width + b.width) / 2 + margin,
              Math.Abs(a.transform.position.y - b.transform.position.y) < (a.height + b.height) / 2 + margin);
 
         // Messages reach private methods by name, as in Unity.
-        static void Send(GameObject o, string message, object argument = null)
+        static void Send(GameObject o, string message, params object[] arguments)
         {
             foreach (MonoBehaviour behaviour in o.components.OfType<MonoBehaviour>())
-                behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    ?.Invoke(behaviour, argument == null ? null : new[] { argument });
+                behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(behaviour, arguments);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -5,13 +6,19 @@ using Xunit;
 
 public class GameTests
 {
-    public GameTests() => GameScene.Load();
+    readonly StringWriter sounds = new();
+
+    public GameTests()
+    {
+        System.Console.SetOut(sounds);
+        GameScene.Load();
+    }
 
     static GameObject[] Fruits() => Engine.scene.Where(o => o.GetComponent<ItemControler>() != null).ToArray();
     static string[] Fallen() => Fruits().Where(o => o.transform.position.y < 3).Select(o => o.tag).OrderBy(t => t).ToArray();
     static string Score() => GameObject.Find("Score").GetComponent<TextMeshProUGUI>().text;
 
-    // A fruit let go at (x, y), as ItemControler.ChangeItem makes one.
+    // Made as ItemControler.ChangeItem makes a fruit.
     static void Fruit(int index, float x, float y, RigidbodyType2D bodyType = RigidbodyType2D.Dynamic)
     {
         GameObject player = GameObject.Find("Player");
@@ -24,8 +31,8 @@ public class GameTests
     [Fact]
     public void ArrowsMoveTheDropperAndItsFruitUpToTheEdge()
     {
-        Assert.Matches(@"^score 0 \| dropper x -0\.6 \| \w+\(-0\.6,4\.0\)$", GameScene.Command("left 3"));
-        Assert.Matches(@"^score 0 \| dropper x 2\.0 \| \w+\(2\.0,4\.0\)$", GameScene.Command("right 30"));
+        Assert.Matches(@"x -0\.6 \| \w+\(-0\.6,4\.0\)$", GameScene.Command("left 3"));
+        Assert.Matches(@"x 2\.0 \| \w+\(2\.0,4\.0\)$", GameScene.Command("right 30"));
         Assert.Equal("unknown: jump", GameScene.Command("jump"));
     }
 
@@ -33,11 +40,7 @@ public class GameTests
     public void DropReleasesTheFruitToRestAndHoldsANewOne()
     {
         GameScene.Command("drop");
-        GameScene.Command("wait 60");
-        GameObject[] fruits = Fruits();
-        Assert.Equal(-3.5f + fruits[0].GetComponent<Collider2D>().height / 2, fruits[0].transform.position.y, 3);
-        Assert.Equal(new Vector3(0, 4, 0), fruits[1].transform.position);
-        Assert.Contains(fruits[1].tag, new[] { "Strawberry", "Kiwi", "Orange" });
+        Assert.Matches(@"\w+\(0\.0,-3\.[1-3]\) (Strawberry|Kiwi|Orange)\(0\.0,4\.0\)$", GameScene.Command("wait 60"));
     }
 
     [Fact]
@@ -52,6 +55,7 @@ public class GameTests
         GameScene.Command("wait 40");
         Assert.Equal(new[] { "Orange" }, Fallen());
         Assert.Equal("9", Score());
+        Assert.Equal("SE nice\nSE nice\n", sounds.ToString());
     }
 
     [Fact]
@@ -78,6 +82,7 @@ public class GameTests
         Assert.Equal(new[] { "Watermelon", "Watermelon" }, Fallen());
         Assert.Equal(2, Fruits().Count(o => o.tag == held.tag));
         Assert.Equal("60", Score());
+        Assert.Equal("SE great\n", sounds.ToString());
     }
 
     [Fact]

@@ -48,9 +48,9 @@ public class GameTests
     {
         Fruit(0, -1, -3);
         Fruit(0, -0.8f, -2);
-        Fruit(1, -0.9f, 3);
+        Fruit(1, -1, 3);
         GameScene.Command("wait 20");
-        Assert.Equal(-0.9f, Fruits().First(o => o.tag == "Kiwi").transform.position.x, 3);
+        Assert.Equal(-0.9f, Fruits().Last(o => o.tag == "Kiwi").transform.position.x, 3);
         Assert.Equal("3", Score());
         GameScene.Command("wait 40");
         Assert.Equal(new[] { "Orange" }, Fallen());

@@ -64,8 +64,9 @@ public class GameTests
         Fruit(0, -0.3f, -3.25f);
         Fruit(0, 0.3f, -3.25f);
         Fruit(0, 0, 0);
+        Fruit(0, 0, 0.6f);
         GameScene.Command("wait 40");
-        Assert.Equal(new[] { "Kiwi", "Strawberry" }, Fallen());
+        Assert.Equal(new[] { "Kiwi", "Strawberry", "Strawberry" }, Fallen());
         Assert.Equal("3", Score());
     }
 

@@ -6,6 +6,7 @@ public class OverLineChecker : MonoBehaviour
     public float timeOver = 1;
     private float timer;
     private bool keepTtem;
+    private int inside;
 
     private void Update()
     {
@@ -13,7 +14,7 @@ public class OverLineChecker : MonoBehaviour
         {
             timer += Time.deltaTime;
 
-            // Restarts once fruit has stayed for longer than timeOver seconds in total; leaving
+            // Restarts once fruit has stayed for longer than timeOver seconds in total; all leaving
             // resets the count.
             if(timer > timeOver)
             {
@@ -24,6 +25,7 @@ public class OverLineChecker : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
+        inside++;
         // Only fruit entering from above the line starts the timer.
         if (collision.transform.position.y > transform.position.y)
             keepTtem = true;
@@ -31,7 +33,8 @@ public class OverLineChecker : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D other)
     {
-        // Any exit clears the state, even if another fruit is still inside.
+        // The last fruit to leave clears the state.
+        if (--inside > 0) return;
         timer = 0;
         keepTtem = false;
     }

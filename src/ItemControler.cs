@@ -3,7 +3,7 @@ using UnityEngine;
 public class ItemControler : MonoBehaviour
 {
     private GameObject player;
-    private GameObject terget;
+    private GameObject target;
     private Vector3 middlePos;
     private GameObject drictor;
     private int countTime = 1;
@@ -36,7 +36,7 @@ public class ItemControler : MonoBehaviour
 
         // The merge waits one physics step after the touch, so both fruits' collision callbacks
         // run before either is destroyed.
-        if (terget != null)
+        if (target != null)
         {
             countTime--;
 
@@ -56,49 +56,49 @@ public class ItemControler : MonoBehaviour
     {
         if (gameObject.tag == "Strawberry")
         {
-            Destroy(terget.gameObject);
+            Destroy(target.gameObject);
             ChangeItem(1, middlePos, 3);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Kiwi")
         {
-            Destroy(terget.gameObject);
+            Destroy(target.gameObject);
             ChangeItem(2, middlePos, 6);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Orange")
         {
-            Destroy(terget.gameObject);
+            Destroy(target.gameObject);
             ChangeItem(3, middlePos, 9);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Avocado")
         {
-            Destroy(terget.gameObject);
+            Destroy(target.gameObject);
             ChangeItem(4, middlePos, 12);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Peach")
         {
-            Destroy(terget.gameObject);
+            Destroy(target.gameObject);
             ChangeItem(5, middlePos, 15);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Pear")
         {
-            Destroy(terget.gameObject);
+            Destroy(target.gameObject);
             ChangeItem(6, middlePos, 18);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Melon")
         {
-            Destroy(terget.gameObject);
+            Destroy(target.gameObject);
             ChangeItem(7, middlePos, 60);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().GreatSE();
@@ -134,7 +134,7 @@ public class ItemControler : MonoBehaviour
                 if (other.instanceStop || other.instanced) return;
                 collision.gameObject.GetComponent<ItemControler>().InstanceStop();
                 middlePos = (collision.transform.position + transform.position) * 0.5f;
-                terget = collision.gameObject;
+                target = collision.gameObject;
                 instanced = true;
             }
         }

@@ -5,7 +5,7 @@ public class ItemControler : MonoBehaviour
     private GameObject player;
     private GameObject target;
     private Vector3 middlePos;
-    private GameObject drictor;
+    private GameObject director;
     private int countTime = 1;
     private bool instanceStop;
     private bool instanced;
@@ -15,9 +15,9 @@ public class ItemControler : MonoBehaviour
         player = obj;
     }
 
-    public void SetDrictor(GameObject obj)
+    public void SetDirector(GameObject obj)
     {
-        drictor = obj;
+        director = obj;
     }
 
     public void InstanceStop()
@@ -114,8 +114,8 @@ public class ItemControler : MonoBehaviour
         // released.
         newItem.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
         newItem.GetComponent<ItemControler>().SetPlayer(player);
-        newItem.GetComponent<ItemControler>().SetDrictor(drictor);
-        drictor.GetComponent<DirectorControler>().SetScore(point);
+        newItem.GetComponent<ItemControler>().SetDirector(director);
+        director.GetComponent<DirectorControler>().SetScore(point);
     }
 
     private void OnCollisionEnter2D(Collision2D collision)

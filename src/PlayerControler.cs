@@ -9,12 +9,12 @@ public class PlayerControler : MonoBehaviour
     public AudioClip greatClip;
     private float playerPosX;
     private GameObject currentItem;
-    private GameObject drictor;
+    private GameObject director;
 
     void Start()
     {
         playerPosX = transform.position.x;
-        drictor = GameObject.Find("Director");
+        director = GameObject.Find("Director");
         SpawnItem();
     }
 
@@ -61,7 +61,7 @@ public class PlayerControler : MonoBehaviour
 
         currentItem = Instantiate(itemPrefabs[index], transform.position, Quaternion.identity);
         currentItem.GetComponent<ItemControler>().SetPlayer(gameObject);
-        currentItem.GetComponent<ItemControler>().SetDrictor(drictor);
+        currentItem.GetComponent<ItemControler>().SetDirector(director);
     }
 
     private void DropItem()

@@ -25,7 +25,7 @@ public class GameTests
         GameObject fruit = Object.Instantiate(player.GetComponent<PlayerControler>().itemPrefabs[index], new Vector3(x, y, 0), Quaternion.identity);
         fruit.GetComponent<Rigidbody2D>().bodyType = bodyType;
         fruit.GetComponent<ItemControler>().SetPlayer(player);
-        fruit.GetComponent<ItemControler>().SetDrictor(GameObject.Find("Director"));
+        fruit.GetComponent<ItemControler>().SetDirector(GameObject.Find("Director"));
     }
 
     [Fact]

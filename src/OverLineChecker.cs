@@ -5,12 +5,12 @@ public class OverLineChecker : MonoBehaviour
 {
     public float timeOver = 1;
     private float timer;
-    private bool keepTtem;
+    private bool keepItem;
     private int inside;
 
     private void Update()
     {
-        if(keepTtem)
+        if(keepItem)
         {
             timer += Time.deltaTime;
 
@@ -28,7 +28,7 @@ public class OverLineChecker : MonoBehaviour
         inside++;
         // Only fruit entering from above the line starts the timer.
         if (collision.transform.position.y > transform.position.y)
-            keepTtem = true;
+            keepItem = true;
     }
 
     private void OnTriggerExit2D(Collider2D other)
@@ -36,6 +36,6 @@ public class OverLineChecker : MonoBehaviour
         // The last fruit to leave clears the state.
         if (--inside > 0) return;
         timer = 0;
-        keepTtem = false;
+        keepItem = false;
     }
 }

@@ -56,49 +56,49 @@ public class ItemControler : MonoBehaviour
     {
         if (gameObject.tag == "Strawberry")
         {
-            Destroy(target.gameObject);
+            Destroy(target);
             ChangeItem(1, middlePos, 3);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Kiwi")
         {
-            Destroy(target.gameObject);
+            Destroy(target);
             ChangeItem(2, middlePos, 6);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Orange")
         {
-            Destroy(target.gameObject);
+            Destroy(target);
             ChangeItem(3, middlePos, 9);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Avocado")
         {
-            Destroy(target.gameObject);
+            Destroy(target);
             ChangeItem(4, middlePos, 12);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Peach")
         {
-            Destroy(target.gameObject);
+            Destroy(target);
             ChangeItem(5, middlePos, 15);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Pear")
         {
-            Destroy(target.gameObject);
+            Destroy(target);
             ChangeItem(6, middlePos, 18);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().NiceSE();
         }
         else if (gameObject.tag == "Melon")
         {
-            Destroy(target.gameObject);
+            Destroy(target);
             ChangeItem(7, middlePos, 60);
             Destroy(gameObject);
             player.GetComponent<PlayerControler>().GreatSE();

@@ -33,7 +33,6 @@ namespace UnityEngine
         internal bool started;
 
         public GameObject(string name) => this.name = name;
-        public GameObject gameObject => this;
         public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
         public static GameObject Find(string name) => Engine.scene.FirstOrDefault(o => o.name == name);
 
